@@ -11,16 +11,18 @@ namespace xbox360MediaInterface
 {
 	public class FreeStyleParser
 	{
+		public static string consoleUrl = "http://192.168.0.175:9999/";
+		public static string gamesDbUrl = "http://thegamesdb.net/api/";
 		/// <summary>
 		/// Any failure in the first block is swallowed and leaves game's fields null. The requests
 		/// after it are outside the try, so their failures reach the caller.
 		/// </summary>
-		public static void getInfo()
+		public static gameData getInfo()
 		{
 			gameData game = new gameData();
 			try 
 			{
-				string url = "http://192.168.0.175:9999/getGameInfo";
+				string url = consoleUrl + "getGameInfo";
 				WebClient client = new WebClient();
 				Stream stream = client.OpenRead(string.Concat(new object[]
 					{
@@ -36,7 +38,7 @@ namespace xbox360MediaInterface
 
 				game.titleid = (string)jsonObj["titleid"];
 
-				url = "http://192.168.0.175:9999/getLiveInfo";
+				url = consoleUrl + "getLiveInfo";
 				stream = client.OpenRead(string.Concat(new object[]
 					{
 						url,
@@ -54,28 +56,26 @@ namespace xbox360MediaInterface
 			{
 			}
 
-			string g = "http://192.168.0.175:9999/getGameInfo";
+			string g = consoleUrl + "getGameInfo";
 
 			String response;
 			using (WebClient client2 = new WebClient())
 			{
 				response = client2.DownloadString(g);
 			}
-				
-			XmlDocument document = new XmlDocument();
-			document.Load(g);
 
-			g = "http://192.168.0.175:9999/getProfileInfo";
+			g = consoleUrl + "getProfileInfo";
 			using (WebClient client2 = new WebClient())
 			{
 				response = client2.DownloadString(g);
 			}
 
-			g = "http://192.168.0.175:9999/getLiveInfo";
+			g = consoleUrl + "getLiveInfo";
 			using (WebClient client2 = new WebClient())
 			{
 				response = client2.DownloadString(g);
 			}
+			return game;
 		}
 
 		/// <summary>
@@ -132,7 +132,7 @@ namespace xbox360MediaInterface
 			try
 			{
 				// Only spaces are escaped; other reserved characters are sent as they are.
-				string url = "http://thegamesdb.net/api/GetGamesList.php?name=" + title.Replace(" ", "%20");
+				string url = gamesDbUrl + "GetGamesList.php?name=" + title.Replace(" ", "%20");
 
 				XmlDocument document = new XmlDocument();
 				document.Load(url);
@@ -196,7 +196,7 @@ namespace xbox360MediaInterface
 		{
 			gameData g = new gameData();
 
-			string url = "http://thegamesdb.net/api/GetGame.php?id=" + gameID;
+			string url = gamesDbUrl + "GetGame.php?id=" + gameID;
 
 			XmlDocument document = new XmlDocument();
 			document.Load(url);
@@ -261,7 +261,7 @@ namespace xbox360MediaInterface
 
 			try {
 
-				g.fanartURL = baseUrl + document.SelectSingleNode("/Data/Game/fanart/original").InnerText;
+				g.fanartURL = baseUrl + document.SelectSingleNode("/Data/Game/Images/fanart/original").InnerText;
 			}
 			catch{}
 			return g;

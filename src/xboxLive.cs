@@ -10,6 +10,7 @@ namespace xbox360MediaInterface
     }
 	public class xboxLive
     {
+        public static string profileUrl = "https://xboxapi.com/xml/profile/";
         /// <summary>
         /// Console ID (gamertag) as string
         /// </summary>
@@ -19,7 +20,7 @@ namespace xbox360MediaInterface
 			xboxLiveData ret = new xboxLiveData();
 			try
 			{
-				string url = "https://xboxapi.com/xml/profile/" + liveProfile;
+				string url = profileUrl + liveProfile;
 
 				XmlDocument document = new XmlDocument();
 				document.Load(url);
