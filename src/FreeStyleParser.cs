@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using HtmlAgilityPack;
@@ -23,7 +24,7 @@ namespace xbox360MediaInterface
 			try 
 			{
 				string url = consoleUrl + "getGameInfo";
-				WebClient client = new WebClient();
+				using WebClient client = new WebClient();
 				Stream stream = client.OpenRead(string.Concat(new object[]
 					{
 						url,
@@ -32,8 +33,8 @@ namespace xbox360MediaInterface
 				StreamReader reader = new StreamReader(stream);
 				// Only the first line is parsed, so each JSON reply must sit on one line.
 				string line = reader.ReadLine();
-				var jsonObj = Newtonsoft.Json.Linq.JObject.Parse(line);
 				stream.Close();
+				var jsonObj = Newtonsoft.Json.Linq.JObject.Parse(line);
 				List<string> propertyNames = jsonObj.Properties().Select(p => p.Name).ToList();
 
 				game.titleid = (string)jsonObj["titleid"];
@@ -46,8 +47,8 @@ namespace xbox360MediaInterface
 					}));
 				reader = new StreamReader(stream);
 				line = reader.ReadLine();
-				jsonObj = Newtonsoft.Json.Linq.JObject.Parse(line);
 				stream.Close();
+				jsonObj = Newtonsoft.Json.Linq.JObject.Parse(line);
 				propertyNames = jsonObj.Properties().Select(p => p.Name).ToList();
 
 				game.title = (string)jsonObj["fulltitle"];
@@ -142,7 +143,7 @@ namespace xbox360MediaInterface
 				{
 					gameData g = new gameData();
 					try {
-						g.thegamedbid = "gb" + game.SelectSingleNode("id").InnerText;
+						g.thegamedbid = "gdb" + game.SelectSingleNode("id").InnerText;
 					}
 					catch {}
 					try {
@@ -158,7 +159,7 @@ namespace xbox360MediaInterface
 					// An unparseable date leaves DateTime.MinValue, which then fails any requested
 					// releaseDate.
 					try {
-						g.releaseDate = Convert.ToDateTime(game.SelectSingleNode("ReleaseDate").InnerText);
+						g.releaseDate = Convert.ToDateTime(game.SelectSingleNode("ReleaseDate").InnerText, CultureInfo.InvariantCulture);
 					}
 					catch{}
 
@@ -231,8 +232,8 @@ namespace xbox360MediaInterface
 			catch{}
 			try {
 
-				// Parsed with the current culture. On failure rating stays 0.
-				g.rating = Convert.ToDouble(document.SelectSingleNode("/Data/Game/Rating").InnerText);
+				// Parsed with the invariant culture. On failure rating stays 0.
+				g.rating = Convert.ToDouble(document.SelectSingleNode("/Data/Game/Rating").InnerText, CultureInfo.InvariantCulture);
 			}
 			catch{}
 			try {
@@ -242,7 +243,7 @@ namespace xbox360MediaInterface
 			catch{}
 
 			try {
-				g.thegamedbid = "gb" + document.SelectSingleNode("/Data/Game/id").InnerText;
+				g.thegamedbid = "gdb" + document.SelectSingleNode("/Data/Game/id").InnerText;
 			}
 			catch{}
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 using GiantBomb.Api;
 using GiantBomb.Api.Model;
@@ -98,12 +99,15 @@ namespace xbox360MediaInterface
                 try
                 {
 
-                    //only add if releaseDate is the same
+                    //only add if platform and releaseDate are the same
                     if ((releaseDate != null && !(g.releaseDate == (DateTime)releaseDate)))
                     {
                         continue;
                     }
-                    games.Add(g);
+                    if ((platform == null || platform.Length == 0) || game.Platforms.Exists(p => p.Name == platform))
+                    {
+                        games.Add(g);
+                    }
                 }
                 catch { }
 
@@ -164,7 +168,7 @@ namespace xbox360MediaInterface
                 g.platform = res.Platform;
                 // Parse throws on a missing or odd date, which skips every field after it in this
                 // block.
-                g.releaseDate = DateTime.Parse(res.ReleaseDate);
+                g.releaseDate = DateTime.Parse(res.ReleaseDate, CultureInfo.InvariantCulture);
                 g.developer = res.Developer;
                 g.publisher = res.Publisher;
                 g.description = res.Overview;
@@ -214,7 +218,7 @@ namespace xbox360MediaInterface
                 catch { }
                 try
                 {
-                    g.releaseDate = DateTime.Parse(detailsres.ReleaseDate);
+                    g.releaseDate = DateTime.Parse(detailsres.ReleaseDate, CultureInfo.InvariantCulture);
                     g.developer = detailsres.Developer;
                 }
                 catch { }

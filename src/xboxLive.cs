@@ -40,7 +40,7 @@ namespace xbox360MediaInterface
 				{
 					foreach(var g in games)
 					{
-						if(doc.ToLower().Contains(g.title.ToLower()))
+						if(g.title != null && doc.ToLower().Contains(g.title.ToLower()))
 						{
 							game = g;
 						}

@@ -125,7 +125,7 @@ public class BackendTests
 	public void XmlSearchByCriteria()
 	{
 		List<gameData> games = FreeStyleParser.getGamesByCriteria("halo 3", null, null);
-		Assert.Equal(new[] { ("gb1", "Halo 3"), ("gb2", "Halo 3: ODST") }, games.Select(g => (g.thegamedbid, g.title)));
+		Assert.Equal(new[] { ("gdb1", "Halo 3"), ("gdb2", "Halo 3: ODST") }, games.Select(g => (g.thegamedbid, g.title)));
 		Assert.Equal(("Microsoft Xbox 360", new DateTime(2009, 9, 22)), (games[1].platform, games[1].releaseDate));
 	}
 
@@ -142,7 +142,7 @@ public class BackendTests
 	public void XmlGameById()
 	{
 		gameData g = FreeStyleParser.getGameDataByID(1);
-		Assert.Equal(("gb1", "Halo 3", "Microsoft Xbox 360", "Bungie", "Microsoft Game Studios", "M - Mature", "halo3trailer", 9.1), (g.thegamedbid, g.title, g.platform, g.developer, g.publisher, g.esrb, g.trailer, g.rating));
+		Assert.Equal(("gdb1", "Halo 3", "Microsoft Xbox 360", "Bungie", "Microsoft Game Studios", "M - Mature", "halo3trailer", 9.1), (g.thegamedbid, g.title, g.platform, g.developer, g.publisher, g.esrb, g.trailer, g.rating));
 		Assert.Equal(site + "banners/boxart/original/front/1-1.jpg", g.coverURL);
 		Assert.Equal(site + "banners/graphical/1-g1.jpg", g.bannerURL);
 		Assert.Equal(site + "banners/fanart/original/1-1.jpg", g.fanartURL);
