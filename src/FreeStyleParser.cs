@@ -25,31 +25,21 @@ namespace xbox360MediaInterface
 			{
 				string url = consoleUrl + "getGameInfo";
 				using WebClient client = new WebClient();
-				Stream stream = client.OpenRead(string.Concat(new object[]
-					{
-						url,
-						""
-					}));
+				Stream stream = client.OpenRead(url);
 				StreamReader reader = new StreamReader(stream);
 				// Only the first line is parsed, so each JSON reply must sit on one line.
 				string line = reader.ReadLine();
 				stream.Close();
 				var jsonObj = Newtonsoft.Json.Linq.JObject.Parse(line);
-				List<string> propertyNames = jsonObj.Properties().Select(p => p.Name).ToList();
 
 				game.titleid = (string)jsonObj["titleid"];
 
 				url = consoleUrl + "getLiveInfo";
-				stream = client.OpenRead(string.Concat(new object[]
-					{
-						url,
-						""
-					}));
+				stream = client.OpenRead(url);
 				reader = new StreamReader(stream);
 				line = reader.ReadLine();
 				stream.Close();
 				jsonObj = Newtonsoft.Json.Linq.JObject.Parse(line);
-				propertyNames = jsonObj.Properties().Select(p => p.Name).ToList();
 
 				game.title = (string)jsonObj["fulltitle"];
 			}
@@ -57,24 +47,23 @@ namespace xbox360MediaInterface
 			{
 			}
 
-			string g = consoleUrl + "getGameInfo";
+			string requestUrl = consoleUrl + "getGameInfo";
 
-			String response;
-			using (WebClient client2 = new WebClient())
+			using (WebClient client = new WebClient())
 			{
-				response = client2.DownloadString(g);
+				client.DownloadString(requestUrl);
 			}
 
-			g = consoleUrl + "getProfileInfo";
-			using (WebClient client2 = new WebClient())
+			requestUrl = consoleUrl + "getProfileInfo";
+			using (WebClient client = new WebClient())
 			{
-				response = client2.DownloadString(g);
+				client.DownloadString(requestUrl);
 			}
 
-			g = consoleUrl + "getLiveInfo";
-			using (WebClient client2 = new WebClient())
+			requestUrl = consoleUrl + "getLiveInfo";
+			using (WebClient client = new WebClient())
 			{
-				response = client2.DownloadString(g);
+				client.DownloadString(requestUrl);
 			}
 			return game;
 		}
@@ -87,7 +76,6 @@ namespace xbox360MediaInterface
 		public static void getInfoHTML(string html)
 		{
 			HtmlDocument document = new HtmlDocument();
-			HtmlWeb web = new HtmlWeb();
 			document.LoadHtml(html);
 			var details = document.DocumentNode.SelectNodes("//body").Single();
 
