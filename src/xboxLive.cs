@@ -24,13 +24,13 @@ namespace xbox360MediaInterface
 
 				XmlDocument document = new XmlDocument();
 				document.Load(url);
-				string doc = document.SelectSingleNode("Data/Player/Status/Online_Status").InnerText.ToLower().Replace("online playing","");
+				string status = document.SelectSingleNode("Data/Player/Status/Online_Status").InnerText.ToLower().Replace("online playing","");
 				// Cuts at the first '-', so "online playing game x - menu" becomes " game x ".
 				// Without a '-' this throws and is swallowed.
-				doc = doc.Remove(doc.IndexOf('-'));
+				status = status.Remove(status.IndexOf('-'));
 
 				gameData game = new gameData();
-				List<gameData> games = FreeStyleParser.getGamesByCriteria(doc, "Microsoft Xbox 360", null);
+				List<gameData> games = FreeStyleParser.getGamesByCriteria(status, "Microsoft Xbox 360", null);
 				// With more than one hit, the last title contained in the status text wins.
 				if(games.Count == 1)
 				{
@@ -40,7 +40,7 @@ namespace xbox360MediaInterface
 				{
 					foreach(var g in games)
 					{
-						if(g.title != null && doc.ToLower().Contains(g.title.ToLower()))
+						if(g.title != null && status.ToLower().Contains(g.title.ToLower()))
 						{
 							game = g;
 						}
